@@ -1,0 +1,76 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace SuperMap.Desktop
+{
+    /// <summary>
+    /// A separate window whose client area is filled by a progress control bound to the given task
+    /// manager.
+    /// </summary>
+    internal class FormTaskManager : Form
+    {
+        private ProgressManagerControl progressManager;
+        private System.ComponentModel.IContainer components = null;
+        
+        public FormTaskManager(TaskManager taskManager)
+        {
+            InitializeComponent();
+            this.progressManager = new ProgressManagerControl(taskManager);
+            this.progressManager.Dock = DockStyle.Fill;
+            this.Controls.Add(this.progressManager);
+        }
+
+        /// <summary>
+        /// The scheduler callback may arrive off the UI thread. BeginInvoke moves the refresh to
+        /// the UI thread without blocking the caller.
+        /// </summary>
+        private void InvokeRefreshUI(Object state)
+        {
+            if (this.InvokeRequired)
+            {
+                Action action = new Action(RefreshUI);
+                this.BeginInvoke(action);
+            }
+            else
+            {
+                RefreshUI();
+            }
+        }
+
+        private void RefreshUI()
+        {
+            this.progressManager.RefreshUI();
+        }
+
+        private void FormTaskManager_Load(object sender, EventArgs e)
+        {
+            // Periodic refreshing begins when the window loads, not when it is constructed.
+            var processTaskScheduler = new ProcessTaskScheduler(new TimerCallback(InvokeRefreshUI), null);
+            processTaskScheduler.Start();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(787, 620);
+            this.Name = "FormTaskManager";
+            this.Text = "FormTaskManager";
+            this.Load += new System.EventHandler(this.FormTaskManager_Load);
+            this.ResumeLayout(false);
+        }
+    }
+}
