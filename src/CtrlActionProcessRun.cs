@@ -36,6 +36,7 @@ namespace SuperMap.Desktop
                     {
                         UpdateTaskManagerControl();
                         form.Run();
+                        ShowFormTaskManager(form);
                     }
                 }
             }
@@ -43,6 +44,20 @@ namespace SuperMap.Desktop
             {
                 Application.ActiveApplication.Output.Output(ex.Message, InfoType.Exception);
             }
+        }
+
+        /// <summary>
+        /// Opens the task window for the form's task manager; while it is open, later runs reuse it.
+        /// </summary>
+        private void ShowFormTaskManager(FormWorkflow form)
+        {
+            if (m_formTaskManager == null)
+            {
+                m_formTaskManager = new FormTaskManager(form.TasksManager);
+                m_formTaskManager.FormClosed += new FormClosedEventHandler(m_formTaskManager_FormClosed);
+                m_formTaskManager.Show();
+            }
+            m_formTaskManager.Activate();
         }
 
         /// <summary>
@@ -54,22 +69,22 @@ namespace SuperMap.Desktop
         }
 
         /// <summary>
-        /// Shows the docked task panel and binds it to the application task manager. Nothing
-        /// happens when no dock bar is registered for TasksManagerControl.
+        /// Shows the docked task panel and binds it to the active form's task manager. Nothing
+        /// happens when no dock bar is registered for TaskManagerControl.
         /// </summary>
         private void UpdateTaskManagerControl()
         {
             FormWorkflow form = (FormWorkflow)Application.ActiveForm;
-            IDockBar dockBar = Application.ActiveApplication.MainForm.DockBarManager[typeof(TasksManagerControl)];
+            IDockBar dockBar = Application.ActiveApplication.MainForm.DockBarManager[typeof(TaskManagerControl)];
             if (dockBar != null)
             {
                 if (dockBar.Control == null)
                 {
                     // The control is created on first use only. Later runs reuse it and just
                     // rebind the task manager.
-                    dockBar.Control = new TasksManagerControl();
+                    dockBar.Control = new TaskManagerControl();
                 }
-                (dockBar.Control as TasksManagerControl).TasksManager = Application.ActiveApplication.TasksManager;
+                (dockBar.Control as TaskManagerControl).TaskManager = form.TasksManager;
                 (dockBar as DevExpress.XtraBars.Docking.DockPanel).Show();
             }
         }

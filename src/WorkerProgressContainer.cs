@@ -124,11 +124,11 @@ namespace SuperMap.Desktop
 
         private void m_taskManager_ProcessTaskChanged(object sender, ProcessTaskChangedEventArgs e)
         {
-            if (e.ChangeType == ProcessTaskChangeType.Add)
+            if (e.ChangeType == ProcessTaskChangeType.ADD)
             {
                 AddNewProcess(e.Task);
             }
-            else if (e.ChangeType == ProcessTaskChangeType.Remove)
+            else if (e.ChangeType == ProcessTaskChangeType.REMOVE)
             {
                 RemoveProcess(e.Task, e.TaskState);
             }
