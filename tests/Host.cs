@@ -19,7 +19,7 @@ namespace WorkflowPlugin.Tests
         public static string OutputAfterLoad { get; private set; }
         public static string[] MenusAfterLoad { get; private set; }
         public static SuperMap.Desktop.WorkflowPlugin Plugin { get; private set; }
-        public static string Folder { get { return AppDomain.CurrentDomain.BaseDirectory; } }
+        public static string Folder { get { return FormMain.Folder; } }
 
         public static FormMain Main
         {
@@ -41,15 +41,20 @@ namespace WorkflowPlugin.Tests
         /// <summary>No windows open, an empty workspace (kept in the file when one is given), an empty output.</summary>
         public static DesktopWorkspace Reset(string workspaceFile = null)
         {
+            CloseWindows();
+            Main.OpenWorkspace(workspaceFile);
+            Main.OutputWindow.Clear();
+            return (DesktopWorkspace)Main.Workspace;
+        }
+
+        public static void CloseWindows()
+        {
             foreach (Form form in Main.MdiChildren)
             {
                 ((FormBaseChild)form).NeedSave = false;
                 form.Close();
             }
-            Main.OpenWorkspace(workspaceFile);
-            Main.OutputWindow.Clear();
             Pump(() => Main.MdiChildren.Length == 0);
-            return (DesktopWorkspace)Main.Workspace;
         }
 
         public static string Output { get { return Main.OutputWindow.Text; } }
@@ -83,13 +88,13 @@ namespace WorkflowPlugin.Tests
         }
 
         /// <summary>Answers the next dialog of the type (or with the text) once it opens.</summary>
-        public static void Answer<T>(Action<T> answer, string text = null) where T : Form
+        public static void Answer<T>(Action<T> answer, string text = null, string typeName = null) where T : Form
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 T form = System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray().OfType<T>()
-                    .FirstOrDefault(f => f.Visible && (text == null || f.Text == text));
+                    .FirstOrDefault(f => f.Visible && (text == null || f.Text == text) && (typeName == null || f.GetType().Name == typeName));
                 if (form == null) return;
                 timer.Stop();
                 answer(form);
@@ -97,13 +102,12 @@ namespace WorkflowPlugin.Tests
             timer.Start();
         }
 
-        /// <summary>Answers the next message box with the result, keeping its text.</summary>
-        public static string[] AnswerMessageBox(DialogResult result)
+        /// <summary>Answers the next message box with the result; the flag tells it was shown.</summary>
+        public static bool[] AnswerMessageBox(DialogResult result)
         {
-            string[] text = new string[1];
-            Answer<Form>(form => { text[0] = form.Controls.Cast<Control>().Select(c => c.Text).FirstOrDefault(t => t.Length > 20) ?? form.Text; form.DialogResult = result; },
-                GlobalParameters.DesktopTitle);
-            return text;
+            bool[] shown = new bool[1];
+            Answer<Form>(form => { shown[0] = true; form.DialogResult = result; }, GlobalParameters.DesktopTitle, "MessageBoxForm");
+            return shown;
         }
 
         /// <summary>Answers the next file dialog with the path.</summary>
@@ -111,11 +115,10 @@ namespace WorkflowPlugin.Tests
         {
             Answer<Form>(form =>
             {
-                form.Controls.Find("", true);
                 ComboBox box = All(form).OfType<ComboBox>().Where(c => c.GetType() == typeof(ComboBox)).ElementAt(1);
                 box.Text = path;
                 All(form).OfType<Button>().First(b => b.Text == accept).PerformClick();
-            }, accept == "Open" ? "Open" : "Save");
+            }, null, "DialogForm");
         }
 
         public static System.Collections.Generic.IEnumerable<Control> All(Control parent)
@@ -125,6 +128,46 @@ namespace WorkflowPlugin.Tests
                 yield return child;
                 foreach (Control grandChild in All(child)) yield return grandChild;
             }
+        }
+
+        /// <summary>A process of the engine's kind with its parameters set.</summary>
+        public static WorkflowProcess Process(string kind, params string[] values)
+        {
+            WorkflowProcess process = (WorkflowProcess)XMLProcess.All.First(item => item.Kind == kind).LoadProcess();
+            for (int i = 0; i < values.Length; i++) process.Parameters[i].Value = values[i];
+            return process;
+        }
+
+        /// <summary>A new workflow window (the New Workflow command) holding the processes, the first related to the second and so on.</summary>
+        public static FormWorkflow NewWindow(params WorkflowProcess[] processes)
+        {
+            Click("New Workflow");
+            FormWorkflow form = Active;
+            for (int i = 0; i < processes.Length; i++)
+            {
+                Control(form).AddProcess(processes[i], new System.Drawing.Point(30 + 200 * i, 40));
+                if (i > 0) ((Workflow)form.Workflow).AddRelation(processes[i - 1], processes[i]);
+            }
+            return form;
+        }
+
+        public static SuperMap.Desktop.UI.WorkflowControl Control(FormWorkflow form)
+        {
+            return (SuperMap.Desktop.UI.WorkflowControl)form.WorkflowControl;
+        }
+
+        public static System.Collections.Generic.List<WorkflowProcess> Processes(FormWorkflow form)
+        {
+            return ((Workflow)form.Workflow).Processes.ToList();
+        }
+
+        /// <summary>Calls a protected event method (OnMouseDown, OnAfterLabelEdit, ...) as the control's window would.</summary>
+        public static void Raise(object target, string method, EventArgs e)
+        {
+            Type type = target.GetType();
+            System.Reflection.MethodInfo info = null;
+            while (info == null) { info = type.GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new[] { e.GetType() }, null); type = type.BaseType; }
+            info.Invoke(target, new object[] { e });
         }
 
         public static string TempFile(string name)

@@ -108,7 +108,7 @@ namespace SuperMap.Desktop
                 if (s_all == null)
                 {
                     XmlDocument document = new XmlDocument();
-                    document.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Processes.xml"));
+                    document.Load(Path.Combine(FormMain.Folder, "Processes.xml"));
                     s_all = document.DocumentElement.GetElementsByTagName("process").Cast<XmlElement>().Select(e => new XMLProcess(e)).ToList();
                 }
                 return s_all;

@@ -26,6 +26,9 @@ namespace SuperMap.Desktop
 
         public static FormMain Current { get; private set; }
 
+        /// <summary>The host's own folder, where plug-ins, processes and templates are found.</summary>
+        public static string Folder { get { return Path.GetDirectoryName(typeof(FormMain).Assembly.Location); } }
+
         public event EventHandler UILoaded;
         public event EventHandler ActiveFormChanged;
 
@@ -77,6 +80,7 @@ namespace SuperMap.Desktop
             Controls.Add(OutputWindow);
             Controls.Add(left);
             Controls.Add(m_menu);
+            left.SplitterDistance = 380;
 
             foreach (Control control in Controls)
             {
@@ -107,7 +111,7 @@ namespace SuperMap.Desktop
         /// <summary>Loads every plug-in described in the host's folder.</summary>
         public void LoadPlugins()
         {
-            string folder = AppDomain.CurrentDomain.BaseDirectory;
+            string folder = Folder;
             foreach (string file in Directory.GetFiles(folder, "*.plugin.xml"))
             {
                 try

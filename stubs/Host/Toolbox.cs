@@ -30,7 +30,7 @@ namespace SuperMap.Desktop
         {
             get
             {
-                string path = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Templates");
+                string path = Path.Combine(FormMain.Folder, "Templates");
                 Directory.CreateDirectory(path);
                 return path;
             }
