@@ -16,6 +16,14 @@ namespace WorkflowPlugin.Tests
     {
         private static FormMain s_main;
 
+        // Mono finalizes undisposed dialogs at exit while their owner is gone, and crashes there.
+        private static readonly System.Collections.Generic.List<Form> Answered = new System.Collections.Generic.List<Form>();
+
+        static Host()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Answered.ForEach(GC.SuppressFinalize);
+        }
+
         public static string OutputAfterLoad { get; private set; }
         public static string[] MenusAfterLoad { get; private set; }
         public static SuperMap.Desktop.WorkflowPlugin Plugin { get; private set; }
@@ -67,6 +75,16 @@ namespace WorkflowPlugin.Tests
             return parent.DropDownItems.OfType<HostMenuItem>().First(item => item.Text == caption);
         }
 
+        /// <summary>Opens the Workflow menu as a user does and reads the item's state.</summary>
+        public static HostMenuItem Opened(string caption)
+        {
+            ToolStripMenuItem menu = Main.Menu.Items.Cast<ToolStripMenuItem>().First(item => item.Text == "Workflow");
+            menu.ShowDropDown();
+            Pump(() => true);
+            menu.HideDropDown();
+            return Item(caption);
+        }
+
         /// <summary>Runs a command's menu item as a click does.</summary>
         public static void Click(string caption)
         {
@@ -97,6 +115,7 @@ namespace WorkflowPlugin.Tests
                     .FirstOrDefault(f => f.Visible && (text == null || f.Text == text) && (typeName == null || f.GetType().Name == typeName));
                 if (form == null) return;
                 timer.Stop();
+                Answered.Add(form);
                 answer(form);
             };
             timer.Start();
