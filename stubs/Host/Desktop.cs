@@ -164,6 +164,7 @@ namespace SuperMap.Desktop
 
         public FormBaseChild()
         {
+            Size = new Size(720, 480);
             if (FormMain.Current != null) MdiParent = FormMain.Current;
         }
 
