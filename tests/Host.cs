@@ -57,6 +57,7 @@ namespace WorkflowPlugin.Tests
 
         public static void CloseWindows()
         {
+            foreach (FormTaskManager window in System.Windows.Forms.Application.OpenForms.OfType<FormTaskManager>().ToArray()) window.Close();
             foreach (Form form in Main.MdiChildren)
             {
                 ((FormBaseChild)form).NeedSave = false;
