@@ -271,6 +271,7 @@ namespace SuperMap.Desktop
                                 // XML matches the key it is added under. The dialog has already
                                 // rejected names that are in use.
                                 m_workflow.Name = _formSaveAs.WorkflowName;
+                                this.Text = m_workflow.Name;
                                 desktopWorkspace.Workflows.Add(m_workflow.Name, this.ToXML());
                             }
                             else

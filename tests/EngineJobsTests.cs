@@ -183,7 +183,7 @@ namespace WorkflowPlugin.Tests
             Host.AnswerMessageBox(DialogResult.Cancel);
             form.Close();
             Assert.False(form.IsDisposed);
-            Host.Answer<_FormSaveAsWorkflow>(dialog => { Host.All(dialog).OfType<UITextBox>().First().Text = "Closed"; Host.All(dialog).OfType<UIButton>().First(b => b.Text == "OK").PerformClick(); });
+            Host.AnswerSaveDialog("Closed");
             Host.AnswerMessageBox(DialogResult.Yes);
             form.Close();
             Assert.True(form.IsDisposed);

@@ -18,6 +18,7 @@ namespace WorkflowPlugin.Tests
 
         // Mono finalizes undisposed dialogs at exit while their owner is gone, and crashes there.
         private static readonly System.Collections.Generic.List<Form> Answered = new System.Collections.Generic.List<Form>();
+        private static readonly System.Collections.Generic.List<System.Windows.Forms.Timer> Answering = new System.Collections.Generic.List<System.Windows.Forms.Timer>();
 
         static Host()
         {
@@ -49,6 +50,7 @@ namespace WorkflowPlugin.Tests
         /// <summary>No windows open, an empty workspace (kept in the file when one is given), an empty output.</summary>
         public static DesktopWorkspace Reset(string workspaceFile = null)
         {
+            Answering.ForEach(timer => timer.Stop());
             CloseWindows();
             Main.OpenWorkspace(workspaceFile);
             Main.OutputWindow.Clear();
@@ -70,14 +72,14 @@ namespace WorkflowPlugin.Tests
 
         public static FormWorkflow Active { get { return SuperMap.Desktop.Application.ActiveForm as FormWorkflow; } }
 
-        public static HostMenuItem Item(string caption, string menu = "Workflow")
+        public static ToolStripMenuItem Item(string caption, string menu = "Workflow")
         {
             ToolStripMenuItem parent = Main.Menu.Items.Cast<ToolStripMenuItem>().First(item => item.Text == menu);
-            return parent.DropDownItems.OfType<HostMenuItem>().First(item => item.Text == caption);
+            return parent.DropDownItems.OfType<ToolStripMenuItem>().First(item => item.Text == caption);
         }
 
         /// <summary>Opens the Workflow menu as a user does and reads the item's state.</summary>
-        public static HostMenuItem Opened(string caption)
+        public static ToolStripMenuItem Opened(string caption)
         {
             ToolStripMenuItem menu = Main.Menu.Items.Cast<ToolStripMenuItem>().First(item => item.Text == "Workflow");
             menu.ShowDropDown();
@@ -87,9 +89,9 @@ namespace WorkflowPlugin.Tests
         }
 
         /// <summary>Runs a command's menu item as a click does.</summary>
-        public static void Click(string caption)
+        public static void Click(string caption, string menu = "Workflow")
         {
-            Item(caption).PerformClick();
+            Item(caption, menu).PerformClick();
             Pump(() => true);
         }
 
@@ -119,7 +121,19 @@ namespace WorkflowPlugin.Tests
                 Answered.Add(form);
                 answer(form);
             };
+            Answering.Add(timer);
             timer.Start();
+        }
+
+        /// <summary>Answers the next save dialog with the name (none: the proposed one) and OK; a refused name cancels it.</summary>
+        public static void AnswerSaveDialog(string name = null)
+        {
+            Answer<_FormSaveAsWorkflow>(dialog =>
+            {
+                if (name != null) All(dialog).OfType<SuperMap.Desktop.UI.UITextBox>().First().Text = name;
+                All(dialog).OfType<SuperMap.Desktop.UI.UIButton>().First(b => b.Text == "OK").PerformClick();
+                if (dialog.DialogResult != DialogResult.OK) dialog.DialogResult = DialogResult.Cancel;
+            });
         }
 
         /// <summary>Answers the next message box with the result; the flag tells it was shown.</summary>

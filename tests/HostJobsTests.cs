@@ -98,17 +98,46 @@ namespace WorkflowPlugin.Tests
             string file = Host.TempFile("save.xml");
             DesktopWorkspace workspace = Host.Reset(file);
             FormWorkflow form = Host.NewWindow(Host.Process("Wait", "10"));
-            Host.Answer<_FormSaveAsWorkflow>(dialog => { Host.All(dialog).OfType<UITextBox>().First().Text = "Saved"; Host.All(dialog).OfType<UIButton>().First(b => b.Text == "OK").PerformClick(); });
+            Host.AnswerSaveDialog("Saved");
             Host.Click("Save");
             Assert.Equal(0, workspace.Workflows.IndexOf("Saved"));
+            Assert.Equal("Saved", form.Text);
             Assert.False(form.NeedSave);
             Host.Control(form).AddProcess(Host.Process("Wait", "30"), new System.Drawing.Point(10, 200));
-            form.Text = "Saved";
             Host.Click("Save");
             Assert.Contains("\"30\"", workspace.Workflows.GetWorkflowXML("Saved"));
             Assert.Contains("Saved", File.ReadAllText(file));
             Host.Reset(file);
             Assert.Equal(1, ((DesktopWorkspace)Host.Main.Workspace).Workflows.Names.Count());
+        }
+
+        [Fact]
+        public void Save_ANewWindowKeepsItsProposedNameWithNoMessage()
+        {
+            DesktopWorkspace workspace = Host.Reset();
+            FormWorkflow form = Host.NewWindow(Host.Process("Wait", "10"));
+            bool[] message = Host.AnswerMessageBox(DialogResult.OK);
+            Host.AnswerSaveDialog();
+            Host.Click("Save");
+            Assert.False(message[0]);
+            Assert.Equal(new[] { "Workflow" }, workspace.Workflows.Names);
+            Assert.Equal("Workflow", form.Text);
+        }
+
+        [Fact]
+        public void TreeCopy_OpensUnderItsOwnNameAndSavesToItsOwnEntry()
+        {
+            DesktopWorkspace workspace = Host.Reset();
+            workspace.Workflows.Add("Zeta", Model("Zeta"));
+            SelectStored("Zeta");
+            Host.AnswerSaveDialog();
+            Host.Click("Save Selected Workflow As...");
+            Host.Click("Open Selected Workflows");
+            Assert.Equal("Zeta1", Host.Active.Text);
+            Host.Control(Host.Active).AddProcess(Host.Process("Wait", "4321"), new System.Drawing.Point(10, 200));
+            Host.Click("Save");
+            Assert.Contains("4321", workspace.Workflows.GetWorkflowXML("Zeta1"));
+            Assert.DoesNotContain("4321", workspace.Workflows.GetWorkflowXML("Zeta"));
         }
 
         [Fact]
@@ -177,7 +206,7 @@ namespace WorkflowPlugin.Tests
             workspace.Workflows.Add("C", Model("C"));
             workspace.Workflows.Add("A", "<processflow title=\"A\" />");
             SelectStored("C");
-            Host.Answer<_FormSaveAsWorkflow>(dialog => Host.All(dialog).OfType<UIButton>().First(b => b.Text == "OK").PerformClick());
+            Host.AnswerSaveDialog();
             Host.Click("Save Selected Workflow As...");
             Assert.Equal(workspace.Workflows.GetWorkflowXML("C"), workspace.Workflows.GetWorkflowXML("C1"));
             Assert.Equal("C1", Host.Main.WorkspaceControl.WorkspaceTree.SelectedNodes.Single().Text);
@@ -187,6 +216,7 @@ namespace WorkflowPlugin.Tests
             Assert.True(node.IsEditing);
             Host.Raise(Host.Main.WorkspaceControl.WorkspaceTree, "OnAfterLabelEdit", new NodeLabelEditEventArgs(node, "B"));
             Assert.True(workspace.Workflows.IndexOf("B") >= 0 && workspace.Workflows.IndexOf("C1") < 0);
+            Assert.False(Host.Main.WorkspaceControl.WorkspaceTree.LabelEdit);
 
             string file = Host.TempFile("export.xml");
             SelectStored("C");
@@ -215,8 +245,9 @@ namespace WorkflowPlugin.Tests
             Assert.Equal("M2", WorkflowWrap.GetAvaliableWorkflowName("M", "", false, false));
             Host.Click("New Workflow");
             Host.Active.Text = "W";
-            Assert.Equal("W1", WorkflowWrap.GetAvaliableWorkflowName("W", "W", false, true));
-            Assert.Equal("W", WorkflowWrap.GetAvaliableWorkflowName("W", "W", true, true));
+            Assert.Equal("W", WorkflowWrap.GetAvaliableWorkflowName("W", "W", false, true));
+            Assert.Equal("W1", WorkflowWrap.GetAvaliableWorkflowName("W", "W", true, true));
+            Assert.Equal("W1", WorkflowWrap.GetAvaliableWorkflowName("W", "", false, false));
             Assert.False(StringWrap.IsLawName("a:b", false));
             Assert.True(StringWrap.IsLawName("ab", false));
             string folder = Path.GetDirectoryName(Host.TempFile("t.xml"));
@@ -243,14 +274,18 @@ namespace WorkflowPlugin.Tests
         }
 
         [Fact]
-        public void DefaultWorkspace_IsNotWritten()
+        public void SaveWorkspaceItem_WritesTheFile_ADefaultWorkspaceIsNotWritten()
         {
             DesktopWorkspace workspace = Host.Reset();
             Assert.Equal(SuperMap.Data.WorkspaceType.Default, workspace.Type);
             string[] before = Directory.GetFiles(Host.Folder);
             workspace.Workflows.Add("A", "<processflow />");
-            workspace.Save();
+            Host.Click("Save workspace", "File");
             Assert.Equal(before, Directory.GetFiles(Host.Folder));
+            string file = Host.TempFile("kept.xml");
+            Host.Reset(file).Workflows.Add("B", "<processflow />");
+            Host.Click("Save workspace", "File");
+            Assert.Equal(new[] { "B" }, Host.Reset(file).Workflows.Names);
         }
     }
 }

@@ -307,14 +307,14 @@ namespace SuperMap.Desktop
             return processes.OuterXml + relations.OuterXml;
         }
 
-        /// <summary>Reads the processes and relations of a whole processflow document.</summary>
+        /// <summary>Reads the processes and relations of a whole processflow document; an unnamed workflow takes its title.</summary>
         public void SeriablizeFrom(string xml)
         {
             XmlDocument document = new XmlDocument();
             document.LoadXml(xml);
             XmlElement root = document.DocumentElement;
             if (root.Name != "processflow") throw new FormatException("Not a workflow model: the root element is " + root.Name);
-            if (!string.IsNullOrEmpty(root.GetAttribute("title"))) Name = root.GetAttribute("title");
+            if (string.IsNullOrEmpty(Name)) Name = root.GetAttribute("title");
             Dictionary<string, WorkflowProcess> byId = new Dictionary<string, WorkflowProcess>();
             foreach (XmlElement element in root.SelectNodes("processes/process"))
             {

@@ -14,7 +14,8 @@ namespace SuperMap.Desktop.CommonToolkit
 
         /// <summary>
         /// The name itself when free, else the name with the smallest free number appended. Taken: stored in
-        /// the workspace, or the title of an open workflow window other than formTitle's when isNewWindow.
+        /// the workspace, or the title of an open workflow window; a window saving itself (isNewWindow false,
+        /// formTitle its title) may keep its own title.
         /// </summary>
         public static string GetAvaliableWorkflowName(string workflowName, string formTitle, bool isNewWindow, bool flag)
         {
@@ -23,7 +24,7 @@ namespace SuperMap.Desktop.CommonToolkit
                 DesktopWorkspace workspace = Application.ActiveApplication.Workspace as DesktopWorkspace;
                 if (workspace != null && workspace.Workflows.IndexOf(name) >= 0) return true;
                 return FormMain.Current.MdiChildren.Any(form => form is IFormWorkflow && !form.IsDisposed
-                    && form.Text == name && !(isNewWindow && form.Text == formTitle));
+                    && form.Text == name && (isNewWindow || string.IsNullOrEmpty(formTitle) || form.Text != formTitle));
             };
             if (!taken(workflowName)) return workflowName;
             int number = 1;

@@ -168,6 +168,17 @@ namespace SuperMap.Desktop
             if (FormMain.Current != null) MdiParent = FormMain.Current;
         }
 
+        /// <summary>Mono redraws a child window's caption only when its bounds change.</summary>
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (IsHandleCreated && MdiParent != null)
+            {
+                Width++;
+                Width--;
+            }
+        }
+
         public virtual bool NeedSave { get; set; }
         public virtual bool Save() { return true; }
         public virtual bool Save(bool notify, bool newWindow) { return true; }

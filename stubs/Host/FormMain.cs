@@ -73,6 +73,7 @@ namespace SuperMap.Desktop
 
             ToolStripMenuItem fileMenu = new ToolStripMenuItem("File");
             fileMenu.DropDownItems.Add("New workflow window", null, (s, e) => FormWrap.RaiseNewWindow(WindowType.Workflow));
+            fileMenu.DropDownItems.Add("Save workspace", null, (s, e) => Workspace.Save());
             fileMenu.DropDownItems.Add("Exit", null, (s, e) => Close());
             m_menu.Items.Add(fileMenu);
             m_menu.Items.Add(m_viewMenu);

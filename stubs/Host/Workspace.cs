@@ -340,6 +340,7 @@ namespace SuperMap.UI
             DesktopWorkspaceControl control = Parent as DesktopWorkspaceControl;
             if (control != null) control.CommitLabelEdit(e);
             base.OnAfterLabelEdit(e);
+            LabelEdit = false;
         }
 
         protected override void OnItemDrag(ItemDragEventArgs e)
