@@ -164,11 +164,19 @@ namespace SuperMap.Desktop
                     return;
                 }
 
+                // 清除定时器
+                m_timer.Tick -= new EventHandler(m_timer_Tick);
+                m_timer.Dispose();
+                m_timer = null;
+
+                // Reset so the next drag again skips one tick. The timer is torn down before the
+                // drop is handled, so a drop that throws ends here too.
+                index = 1;
+
                 WaitingManager.ShowWaitForm();
 
-                // If the active form is not a FormWorkflow, the cached drag data is not added, but
-                // the timer is still torn down below and index reset, so the drop is dropped
-                // rather than retried.
+                // If the active form is not a FormWorkflow, the cached drag data is not added; the
+                // timer is already torn down, so the drop is dropped rather than retried.
                 FormWorkflow workflow = Application.ActiveForm != null ? Application.ActiveForm as FormWorkflow : null;
 
                 // 获取窗口之后进行判断
@@ -201,16 +209,6 @@ namespace SuperMap.Desktop
                         ((workflow.WorkflowControl as WorkflowControl)).LoadUI(document.OuterXml, point);
                     }
                 }
-
-                // 清除定时器
-                m_timer.Tick -= new EventHandler(m_timer_Tick);
-                m_timer.Dispose();
-                m_timer = null;
-
-                // Reset so the next drag again skips one tick; this is only reached when no
-                // exception was thrown, so after a failure index stays at 2 and the timer keeps
-                // firing.
-                index = 1;
             }
             catch (Exception ex)
             {

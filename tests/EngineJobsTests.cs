@@ -44,6 +44,21 @@ namespace WorkflowPlugin.Tests
         }
 
         [Fact]
+        public void DropFromToolbox_AMalformedTemplateGivesOneMessage_TheNextDropAddsOneProcess()
+        {
+            string template = Host.TempFile("broken.xml");
+            File.WriteAllText(template, "<processflow><processes>");
+            Host.Reset();
+            Host.Main.DropOnMainWindow(new UserModelTemplate(template));
+            Host.Pump(() => false, 300);
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(Host.Output, "Exception: "));
+            Host.Main.DropOnMainWindow(XMLProcess.All.First(p => p.Kind == "Wait"));
+            Assert.True(Host.Pump(() => Host.Processes(Host.Active).Count == 1));
+            Host.Pump(() => false, 300);
+            Assert.Single(Host.Processes(Host.Active));
+        }
+
+        [Fact]
         public void OpenStoredWorkflow_HoldsItsProcessesRelationsAndLayout()
         {
             Host.Reset().Workflows.Add("A", HostJobsTests.Model("A"));

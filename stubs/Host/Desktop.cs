@@ -157,15 +157,20 @@ namespace SuperMap.Desktop
         public bool Cancel { get; set; }
     }
 
-    /// <summary>A child window of the main window.</summary>
+    /// <summary>A child window of the main window, opened filling its empty area as a tabbed-document host shows it.</summary>
     public class FormBaseChild : Form, IForm
     {
         public static event EventHandler<BeforeSaveEventArgs> BeforeSave;
 
         public FormBaseChild()
         {
-            Size = new Size(720, 480);
             if (FormMain.Current != null) MdiParent = FormMain.Current;
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (Parent != null) Bounds = Parent.ClientRectangle;
         }
 
         /// <summary>Mono redraws a child window's caption only when its bounds change.</summary>
