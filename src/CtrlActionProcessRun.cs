@@ -47,10 +47,15 @@ namespace SuperMap.Desktop
         }
 
         /// <summary>
-        /// Opens the task window for the form's task manager; while it is open, later runs reuse it.
+        /// Opens the task window for the form's task manager; while it is open, later runs of the
+        /// same task manager reuse it and a run of another replaces it.
         /// </summary>
         private void ShowFormTaskManager(FormWorkflow form)
         {
+            if (m_formTaskManager != null && m_formTaskManager.TaskManager != form.TasksManager)
+            {
+                m_formTaskManager.Close();
+            }
             if (m_formTaskManager == null)
             {
                 m_formTaskManager = new FormTaskManager(form.TasksManager);

@@ -23,6 +23,11 @@ namespace SuperMap.Desktop
             this.Controls.Add(this.progressManager);
         }
 
+        public TaskManager TaskManager
+        {
+            get { return this.progressManager.TaskManager; }
+        }
+
         /// <summary>
         /// The scheduler callback may arrive off the UI thread. BeginInvoke moves the refresh to
         /// the UI thread without blocking the caller.

@@ -57,14 +57,16 @@ namespace SuperMap.Desktop
         }
 
         /// <summary>
-        /// A control taken out of its group stops following the task.
+        /// A control follows the task while it has a parent: one taken out of its group, replaced
+        /// or disposed stops, and one moved on to another parent follows again.
         /// </summary>
         protected override void OnParentChanged(EventArgs e)
         {
             base.OnParentChanged(e);
-            if (Parent == null)
+            m_task.Process.Running -= new RunningEventHandler(Process_Running);
+            if (Parent != null)
             {
-                m_task.Process.Running -= new RunningEventHandler(Process_Running);
+                m_task.Process.Running += new RunningEventHandler(Process_Running);
             }
         }
 

@@ -95,13 +95,14 @@ namespace WorkflowPlugin.Tests
             Pump(() => true);
         }
 
-        /// <summary>Pumps messages until the condition holds (at most the timeout); returns it.</summary>
+        /// <summary>Pumps messages, going idle as the program's message loop does, until the condition holds (at most the timeout); returns it.</summary>
         public static bool Pump(Func<bool> condition, int timeout = 8000)
         {
             DateTime end = DateTime.Now.AddMilliseconds(timeout);
             do
             {
                 System.Windows.Forms.Application.DoEvents();
+                System.Windows.Forms.Application.RaiseIdle(EventArgs.Empty);
                 if (condition()) return true;
                 Thread.Sleep(10);
             } while (DateTime.Now < end);

@@ -49,6 +49,19 @@ namespace WorkflowPlugin.Tests
             Assert.False(Host.Main.IsDisposed);
             Host.Click("Stop");
             Assert.True(Host.Pump(() => slow.State == TaskManager.CANCELLED));
+            Assert.True(Host.Pump(() => Enumerable.Range(0, 3).Any(row => Equals(Cell(panel, row, "Status"), form.TasksManager.Tasks[slow].StatusImage))));
+        }
+
+        [Fact]
+        public void TaskWindow_ShowsTheTasksOfTheWorkflowRunLast()
+        {
+            Host.Reset();
+            Host.NewWindow(Host.Process("Wait", "10"));
+            Host.Click("Run");
+            Host.NewWindow(Host.Process("CopyFile", "a", "b"));
+            Host.Click("Run");
+            FormTaskManager window = System.Windows.Forms.Application.OpenForms.OfType<FormTaskManager>().Single();
+            Assert.Equal("Copy file", Cell(Host.All(window).OfType<GridControl>().Single(), 0, "Process"));
         }
 
         [Fact]
@@ -73,18 +86,35 @@ namespace WorkflowPlugin.Tests
         public void StateGroups_MoveATaskFromWaitingToRunningToCompleted_ShowingOnlyGroupsThatHoldSomething()
         {
             Host.Reset();
-            Host.Main.Menu.Items.Cast<ToolStripMenuItem>().First(item => item.Text == "View").DropDownItems.Cast<ToolStripItem>().First(item => item.Text == "Task States").PerformClick();
-            WorkerProgressContainer container = (WorkerProgressContainer)((DockBar)Host.Main.DockBarManager[typeof(WorkerProgressContainer)]).Control;
             WorkflowProcess wait = Host.Process("Wait", "1500");
             Host.NewWindow(wait);
+            Host.Click("Task States", "View");
+            WorkerProgressContainer container = (WorkerProgressContainer)((DockBar)Host.Main.DockBarManager[typeof(WorkerProgressContainer)]).Control;
             Assert.True(Host.Pump(() => container.GroupWaiting.Items.Count == 1));
             Assert.Equal(new[] { true, false, false }, new[] { container.GroupWaiting, container.GroupRunning, container.GroupCompleted }.Select(g => g.Visibility == DevExpress.XtraLayout.Utils.LayoutVisibility.Always));
             Host.Click("Run");
             Assert.True(Host.Pump(() => container.GroupRunning.Items.Count == 1 && container.GroupWaiting.Items.Count == 0));
+            Assert.True(Host.Pump(() => container.GroupRunning.Items.Count == 1 && Bar(container.GroupRunning).Value > 0));
             Assert.True(Host.Pump(() => container.GroupCompleted.Items.Count == 1 && container.GroupRunning.Items.Count == 0));
             Assert.Equal(new[] { false, false, true }, new[] { container.GroupWaiting, container.GroupRunning, container.GroupCompleted }.Select(g => g.Visibility == DevExpress.XtraLayout.Utils.LayoutVisibility.Always));
-            ProgressBar bar = Host.All(((DevExpress.XtraLayout.LayoutControlItem)container.GroupCompleted.Items[0]).Control).OfType<ProgressBar>().Single();
-            Assert.Equal(100, bar.Value);
+            Assert.Equal(100, Bar(container.GroupCompleted).Value);
+        }
+
+        private static ProgressBar Bar(DevExpress.XtraLayout.LayoutControlGroup group)
+        {
+            return Host.All(((DevExpress.XtraLayout.LayoutControlItem)group.Items[0]).Control).OfType<ProgressBar>().Single();
+        }
+
+        [Fact]
+        public void StateGroups_FollowTheWindowClickedBackInto()
+        {
+            Host.Reset();
+            FormWorkflow first = Host.NewWindow(Host.Process("Wait", "10"));
+            Host.NewWindow(Host.Process("Wait", "10"));
+            // A click back into a window under Mono brings it to the front with no MdiChildActivate.
+            first.BringToFront();
+            WorkerProgressContainer container = (WorkerProgressContainer)Host.Main.DockBarManager[typeof(WorkerProgressContainer)].Control;
+            Assert.True(Host.Pump(() => container.TaskManager == first.TasksManager));
         }
 
         [Fact]

@@ -193,14 +193,6 @@ namespace DevExpress.XtraBars.Docking
             Controls.Add(m_caption);
             TextChanged += (s, e) => m_caption.Text = Text;
         }
-
-        public new void Show()
-        {
-            OnShowing();
-            Visible = true;
-        }
-
-        protected virtual void OnShowing() { }
     }
 }
 

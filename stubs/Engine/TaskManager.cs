@@ -221,12 +221,14 @@ namespace SuperMap.Desktop
             }
         }
 
+        /// <summary>A new state is also reported through the process's Running event, with the task's percent and message.</summary>
         internal void SetState(int state)
         {
             int old = State;
             if (old == state) return;
             ((WorkflowProcess)Process).State = state;
             m_manager.RaiseStateChanged(this, old, state);
+            ((WorkflowProcess)Process).Report(Percent, Message);
         }
 
         /// <summary>Back to waiting, with no progress.</summary>

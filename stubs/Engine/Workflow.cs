@@ -87,7 +87,7 @@ namespace SuperMap.Desktop
             }
         }
 
-        private void Report(int percent, string message) { Running?.Invoke(this, new RunningEventArgs(percent, message)); }
+        internal void Report(int percent, string message) { Running?.Invoke(this, new RunningEventArgs(percent, message)); }
     }
 
     /// <summary>A process kind of the engine's catalogue (Processes.xml beside the host).</summary>

@@ -297,11 +297,6 @@ namespace SuperMap.Desktop
                 }
             }
         }
-
-        protected override void OnShowing()
-        {
-            if (m_control == null) Control = (Control)Activator.CreateInstance(ControlType, true);
-        }
     }
 
     public class DockBarManager : IDockBarManager

@@ -23,6 +23,7 @@ namespace SuperMap.Desktop
         private readonly LicenseManager m_licenseManager = new LicenseManager();
         private readonly HostMessageBox m_messageBox = new HostMessageBox();
         private bool m_uiLoaded;
+        private Form m_activeChild;
 
         public static FormMain Current { get; private set; }
 
@@ -91,7 +92,17 @@ namespace SuperMap.Desktop
                 client.DragEnter += (s, e) => e.Effect = e.Data.GetDataPresent(HostDragData.Format) ? DragDropEffects.Copy : DragDropEffects.None;
                 client.DragDrop += (s, e) => DropOnMainWindow(e.Data.GetData(HostDragData.Format));
             }
-            MdiChildActivate += (s, e) => ActiveFormChanged?.Invoke(this, EventArgs.Empty);
+            // Mono raises MdiChildActivate when a child opens, not when one is clicked back into or the last one closes.
+            MdiChildActivate += UpdateActiveChild;
+            System.Windows.Forms.Application.Idle += UpdateActiveChild;
+        }
+
+        /// <summary>Raises ActiveFormChanged when the active child window is another than before.</summary>
+        private void UpdateActiveChild(object sender, EventArgs e)
+        {
+            if (ActiveMdiChild == m_activeChild) return;
+            m_activeChild = ActiveMdiChild;
+            ActiveFormChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Opens the workspace kept in the file; without a file, a default workspace that is never written.</summary>
@@ -167,6 +178,7 @@ namespace SuperMap.Desktop
                         break;
                     case "dockbar":
                         DockBar bar = new DockBar(element.GetAttribute("caption"), assembly.GetType(element.GetAttribute("control"), true));
+                        bar.Control = (Control)Activator.CreateInstance(bar.ControlType, true);
                         m_dockBarManager.Add(bar);
                         Controls.Add(bar);
                         m_viewMenu.DropDownItems.Add(bar.Text, null, (s, e) => bar.Show());
@@ -197,6 +209,7 @@ namespace SuperMap.Desktop
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
             base.OnFormClosed(e);
+            System.Windows.Forms.Application.Idle -= UpdateActiveChild;
             foreach (Plugin plugin in m_plugins) plugin.ExitInstance();
         }
 
