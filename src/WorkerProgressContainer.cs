@@ -208,6 +208,7 @@ namespace SuperMap.Desktop
             m_groupException.Clear();
             m_groupReady.Clear();
             m_groupWarning.Clear();
+            UpdateGroups();
         }
 
         private void LoadTaskManager()

@@ -106,7 +106,7 @@ namespace WorkflowPlugin.Tests
         }
 
         [Fact]
-        public void StateGroups_FollowTheWindowClickedBackInto()
+        public void StateGroups_FollowTheWindowClickedBackInto_AnEmptyWindowShowsNoGroup()
         {
             Host.Reset();
             FormWorkflow first = Host.NewWindow(Host.Process("Wait", "10"));
@@ -115,6 +115,9 @@ namespace WorkflowPlugin.Tests
             first.BringToFront();
             WorkerProgressContainer container = (WorkerProgressContainer)Host.Main.DockBarManager[typeof(WorkerProgressContainer)].Control;
             Assert.True(Host.Pump(() => container.TaskManager == first.TasksManager));
+            FormWorkflow empty = Host.NewWindow();
+            Assert.True(Host.Pump(() => container.TaskManager == empty.TasksManager));
+            Assert.Equal(DevExpress.XtraLayout.Utils.LayoutVisibility.Never, container.GroupWaiting.Visibility);
         }
 
         [Fact]
