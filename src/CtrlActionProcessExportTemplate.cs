@@ -57,13 +57,15 @@ namespace SuperMap.Desktop
                             filePath = Path.Combine(templatePath, availableName + ".xml");
                         }
 
-                        CommonToolkit.CommonTools.WriteToFile(filePath, (formWorkflow as FormWorkflow).ToXML());
-                        IFormMain mainFrm = Application.ActiveApplication.MainForm;
-                        // The toolbox is found through the dock bar registered for ToolboxControl,
-                        // and a node is added for the file just written.
-                        IDockBar dockBar = mainFrm.DockBarManager[typeof(ToolboxControl)];
-                        ToolboxControl toolboxControl = dockBar.Control as ToolboxControl;
-                        toolboxControl.InitialTemplateNode(filePath);
+                        if (CommonToolkit.CommonTools.WriteToFile(filePath, (formWorkflow as FormWorkflow).ToXML()))
+                        {
+                            IFormMain mainFrm = Application.ActiveApplication.MainForm;
+                            // The toolbox is found through the dock bar registered for ToolboxControl,
+                            // and a node is added for the file just written.
+                            IDockBar dockBar = mainFrm.DockBarManager[typeof(ToolboxControl)];
+                            ToolboxControl toolboxControl = dockBar.Control as ToolboxControl;
+                            toolboxControl.InitialTemplateNode(filePath);
+                        }
                     }
 
                 }

@@ -21,6 +21,7 @@ namespace SuperMap.Desktop
         /// </summary>
         public override void Run()
         {
+            FormWorkflow formWorkflow = null;
             try
             {
                 OpenFileDialog openFileDialog = new OpenFileDialog();
@@ -29,9 +30,9 @@ namespace SuperMap.Desktop
                 if (openFileDialog.ShowDialog() == DialogResult.OK)
                 {
                     string filepath = openFileDialog.FileName;
-                    FormWorkflow formWorkflow = new FormWorkflow();
+                    formWorkflow = new FormWorkflow();
                     // The window is shown before loading. If the load throws, the empty window
-                    // stays open.
+                    // is closed again.
                     formWorkflow.Show();
                     WaitingManager.ShowWaitForm();
                     System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
@@ -44,6 +45,10 @@ namespace SuperMap.Desktop
             }
             catch (Exception ex)
             {
+                if (formWorkflow != null)
+                {
+                    formWorkflow.Close();
+                }
                 Application.ActiveApplication.Output.Output(ex.Message, InfoType.Information);
             }
             finally

@@ -24,14 +24,17 @@ namespace SuperMap.Desktop
                 if (tree.SelectedNodes.Length > 0)
                 {
                     SuperMap.UI.WorkspaceTreeNodeBase node = tree.SelectedNodes[0] as SuperMap.UI.WorkspaceTreeNodeBase;
-                    // Only the first selected node's type is tested. The other nodes are assumed
-                    // to be workflow nodes as well.
+                    // Only the first selected node's type is tested. Other selected nodes that are
+                    // not workflow nodes are skipped.
                     if (node.NodeType == SuperMap.Desktop.UI.WorkspaceTreeNodeDataTypeEx.Workflow)
                     {
                         for (int i = 0; i < tree.SelectedNodes.Length; i++)
                         {
                             SuperMap.Desktop.UI.WorkspaceTreeNodeWorkflowName workflowNode = tree.SelectedNodes[i] as SuperMap.Desktop.UI.WorkspaceTreeNodeWorkflowName;
-                            WorkflowPlugin.OpenWorkflow(workflowNode.WorkflowName);
+                            if (workflowNode != null)
+                            {
+                                WorkflowPlugin.OpenWorkflow(workflowNode.WorkflowName);
+                            }
                         }
                     }
                 } 

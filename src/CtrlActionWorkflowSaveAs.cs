@@ -53,6 +53,7 @@ namespace SuperMap.Desktop
                         }
                     }
                 }
+                formSaveAsWorkflow.Dispose();
             }
             catch (Exception ex)
             {

@@ -13,6 +13,7 @@ namespace SuperMap.Desktop
     internal class FormTaskManager : Form
     {
         private ProgressManagerControl progressManager;
+        private ProcessTaskScheduler m_processTaskScheduler;
         private System.ComponentModel.IContainer components = null;
         
         public FormTaskManager(TaskManager taskManager)
@@ -52,9 +53,10 @@ namespace SuperMap.Desktop
 
         private void FormTaskManager_Load(object sender, EventArgs e)
         {
-            // Periodic refreshing begins when the window loads, not when it is constructed.
-            var processTaskScheduler = new ProcessTaskScheduler(new TimerCallback(InvokeRefreshUI), null);
-            processTaskScheduler.Start();
+            // Periodic refreshing begins when the window loads, not when it is constructed, and
+            // stops when the window is disposed.
+            m_processTaskScheduler = new ProcessTaskScheduler(new TimerCallback(InvokeRefreshUI), null);
+            m_processTaskScheduler.Start();
         }
 
         protected override void Dispose(bool disposing)
@@ -62,6 +64,10 @@ namespace SuperMap.Desktop
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && m_processTaskScheduler != null)
+            {
+                m_processTaskScheduler.Stop();
             }
             base.Dispose(disposing);
         }

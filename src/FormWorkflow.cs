@@ -316,8 +316,11 @@ namespace SuperMap.Desktop
                     Workflow workflow = new Workflow();
                     workflow.SeriablizeFrom(xml);
                     // Goes through the property so the handlers, the task manager and the control
-                    // all move to the new workflow. The layout is then restored from the same XML.
+                    // all move to the new workflow, and the previous one is disposed. The layout is
+                    // then restored from the same XML.
+                    Workflow previous = m_workflow as Workflow;
                     this.Workflow = workflow;
+                    previous.Dispose();
                     m_workflowControl.LoadUI(xml);
                 }
             }

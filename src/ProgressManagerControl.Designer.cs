@@ -33,6 +33,11 @@ namespace SuperMap.Desktop
             {
                 components.Dispose();
             }
+            // A disposed panel no longer answers its task manager's events.
+            if (disposing && m_taskManager != null)
+            {
+                UnregisterTaskManagerEvent();
+            }
             base.Dispose(disposing);
         }
 

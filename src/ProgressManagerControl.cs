@@ -51,9 +51,9 @@ namespace SuperMap.Desktop
                 {
                     RegisterTaskManagerEvent();
                 }
-                // This line runs even when value is null, and then throws. The grid is bound to a
-                // copy of the task values, so changes to the manager appear only after a rebind.
-                m_tasks = new System.Collections.Generic.List<ProcessTask>(m_taskManager.Tasks.Values);                
+                // A null manager leaves an empty grid. The grid is bound to a copy of the task
+                // values, so changes to the manager appear only after a rebind.
+                m_tasks = m_taskManager != null ? new System.Collections.Generic.List<ProcessTask>(m_taskManager.Tasks.Values) : new System.Collections.Generic.List<ProcessTask>();
                 this.m_gridControl.DataSource = m_tasks;
 
             }
@@ -95,10 +95,10 @@ namespace SuperMap.Desktop
         public ProgressManagerControl(TaskManager taskManager)
         {
             InitializeComponent();
-            // This constructor assigns the field directly and does not register task manager
-            // events. Progress then shows only through explicit RefreshUI calls, or after the
-            // property is set later.
+            // Registers the task manager events as the property does, so added tasks and
+            // progress show without an explicit RefreshUI.
             m_taskManager = taskManager;            
+            RegisterTaskManagerEvent();
             m_tasks = new System.Collections.Generic.List<ProcessTask>(m_taskManager.Tasks.Values);
             this.m_gridControl.DataSource = m_tasks;
             RegisterEvent();
@@ -291,8 +291,8 @@ namespace SuperMap.Desktop
         {
             this.m_gridControl.RefreshDataSource();
             // The view has GroupCount 1, grouped by workflow name. This keeps the first group row
-            // expanded after each refresh.
-            this.advBandedGridView1.ExpandGroupRow(0);
+            // (handle -1, since group rows have negative handles) expanded after each refresh.
+            this.advBandedGridView1.ExpandGroupRow(-1);
         }
 
         #endregion

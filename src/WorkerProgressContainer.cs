@@ -75,8 +75,8 @@ namespace SuperMap.Desktop
         }
 
         /// <summary>
-        /// This constructor loads the tasks but subscribes to no task manager events. Those are
-        /// attached only through the TaskManager setter.
+        /// This constructor loads the tasks and subscribes to the task manager events, as the
+        /// TaskManager setter does.
         /// </summary>
         public WorkerProgressContainer(TaskManager taskManager)
         {
@@ -87,6 +87,7 @@ namespace SuperMap.Desktop
 
             // Must follow InitializeGroups, because loading puts each control into a group.
             LoadTaskManager();
+            RegisterTaskManagerEvent();
             RegisterEvent();
         }
 
@@ -201,6 +202,16 @@ namespace SuperMap.Desktop
 
         private void Clear()
         {
+            // The progress controls of the groups are disposed before the groups let go of them,
+            // inside one update so that no relayout meets a disposed control.
+            m_layoutControl.BeginUpdate();
+            for (int i = 0; i < m_layoutControlGroupRoot.Items.Count - 1; i++)
+            {
+                foreach (LayoutControlItem item in (m_layoutControlGroupRoot.Items[i] as LayoutControlGroup).Items)
+                {
+                    item.Control.Dispose();
+                }
+            }
             m_groupRunning.Clear();
             m_groupCompleted.Clear();
             m_groupWaiting.Clear();
@@ -209,6 +220,7 @@ namespace SuperMap.Desktop
             m_groupReady.Clear();
             m_groupWarning.Clear();
             UpdateGroups();
+            m_layoutControl.EndUpdate();
         }
 
         private void LoadTaskManager()
@@ -378,10 +390,11 @@ namespace SuperMap.Desktop
                 if (item != null && group != item.Parent)
                 {
                     // A fresh control is built from the old one and the old one is removed from
-                    // the layout control, instead of reparenting it.
+                    // the layout control and disposed, instead of reparenting it.
                     WorkerProgressControl progressNew = new WorkerProgressControl(item.Control as WorkerProgressControl);
                     m_layoutControl.Controls.Remove(item.Control);
                     item.Parent.Remove(item);
+                    item.Control.Dispose();
                     AddProgressControl(progressNew, @group);
                     UpdateGroups();
                     group.BestFit();
@@ -397,6 +410,15 @@ namespace SuperMap.Desktop
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            // The main form and the task manager outlive this container, so their handlers go.
+            if (disposing)
+            {
+                Application.ActiveApplication.MainForm.ActiveFormChanged -= new System.EventHandler(this.MainForm_ActiveFormChanged);
+                if (m_taskManager != null)
+                {
+                    UnregisterTaskManagerEvent();
+                }
             }
             base.Dispose(disposing);
         }

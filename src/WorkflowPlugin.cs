@@ -92,11 +92,12 @@ namespace SuperMap.Desktop
             DesktopWorkspaceControl tempDesktopWorkspace = UI.CommonToolkit.WorkspaceManagerWrap.GetWorkspaceManager();
             if (tempDesktopWorkspace != null && tempDesktopWorkspace.WorkspaceTree != null)
             { 
-                // Detaches the double-click handler added in RegisterEvent; the workspace tree
-                // drag handler and the new-window handler stay attached.
+                // Detaches the double-click handler added in RegisterEvent.
                 tempDesktopWorkspace.WorkspaceTree.MouseDoubleClick -= WorkspaceTree_MouseDoubleClick; 
             }
             WorkflowWrap.ToolBoxDragDataEvent -= WorkflowWrap_ToolBoxDragDataEvent;
+            UI.CommonToolkit.WorkspaceManagerWrap.WorkspaceTreeDragDataEvent -= new UI.CommonToolkit.WorkspaceManagerWrap.WorkspaceTreeDragDataEventHandler(_Toolkit_WorkspaceTreeDragDataEvent);
+            FormWrap.NewWindowEvent -= new FormWrap.NewWindowEventHandler(FormWrap_NewWindowEvent);
             return true;
         }
 
@@ -221,6 +222,7 @@ namespace SuperMap.Desktop
 
         internal static void OpenWorkflow(string workflowName)
         {
+            FormWorkflow formWorkflow = null;
             try
             {
                 // An already open editor with this title is activated instead of opening a second
@@ -229,8 +231,8 @@ namespace SuperMap.Desktop
                 if (workflowForm == null)
                 {
                     // The window is shown before the XML is read so the wait form appears over it;
-                    // if loading throws, the window stays open empty and CloseWaitForm is skipped.
-                    FormWorkflow formWorkflow = new FormWorkflow(workflowName);
+                    // if loading throws, the wait form and the empty window are closed below.
+                    formWorkflow = new FormWorkflow(workflowName);
                     formWorkflow.Show();
 
                     WaitingManager.ShowWaitForm();
@@ -251,6 +253,11 @@ namespace SuperMap.Desktop
             }
             catch (Exception ex)
             {
+                WaitingManager.CloseWaitForm();
+                if (formWorkflow != null)
+                {
+                    formWorkflow.Close();
+                }
                 Application.ActiveApplication.Output.Output(ex.Message, InfoType.Error);
             }
         }
@@ -265,8 +272,8 @@ namespace SuperMap.Desktop
             try
             {
                 SuperMap.UI.WorkspaceTree tree = sender as SuperMap.UI.WorkspaceTree;
-                // Only the first selected node's type is checked; every selected node is then cast
-                // to WorkspaceTreeNodeWorkflowName and opened in turn.
+                // Only the first selected node's type is checked; every selected workflow node is
+                // then opened in turn, and other nodes are skipped.
                 if (e.Button == MouseButtons.Left && tree.SelectedNodes.Length > 0)
                 {
                     SuperMap.UI.WorkspaceTreeNodeBase nodeType = tree.SelectedNodes[0] as SuperMap.UI.WorkspaceTreeNodeBase;
@@ -275,7 +282,10 @@ namespace SuperMap.Desktop
                         for (int i = 0; i < tree.SelectedNodes.Length; i++)
                         {
                             WorkspaceTreeNodeWorkflowName workflow = tree.SelectedNodes[i] as WorkspaceTreeNodeWorkflowName;
-                            OpenWorkflow(workflow.WorkflowName);
+                            if (workflow != null)
+                            {
+                                OpenWorkflow(workflow.WorkflowName);
+                            }
                         }                    
                     }
                 }

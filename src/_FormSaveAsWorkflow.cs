@@ -192,6 +192,10 @@ namespace SuperMap.Desktop
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                m_errorProvider.Dispose();
+            }
             base.Dispose(disposing);
         }
 

@@ -59,13 +59,21 @@ namespace WorkflowPlugin.Tests
         }
 
         [Fact]
-        public void OpenStoredWorkflow_HoldsItsProcessesRelationsAndLayout()
+        public void OpenStoredWorkflow_HoldsItsProcessesRelationsAndLayout_AMalformedOneLeavesNoWindow()
         {
-            Host.Reset().Workflows.Add("A", HostJobsTests.Model("A"));
+            DesktopWorkspace workspace = Host.Reset();
+            workspace.Workflows.Add("A", HostJobsTests.Model("A"));
+            workspace.Workflows.Add("Broken", HostJobsTests.Model("Broken").Replace("<relations>", "<relations><relation from=\"x\" to=\"y\" />"));
             WorkflowPlugin_Open("A");
             Assert.Equal(new[] { "10", "20" }, Host.Processes(Host.Active).Select(p => p["Milliseconds"]));
             Assert.Single(((Workflow)Host.Active.Workflow).ProcessMatrix.Relations);
             Assert.Equal(new[] { new Point(30, 40), new Point(230, 40) }, Host.Control(Host.Active).Graphs.Select(g => g.Location));
+
+            WorkflowPlugin_Open("Broken");
+            Host.Pump(() => Host.Main.MdiChildren.Length == 1);
+            Assert.Equal(new[] { "A" }, Host.Main.MdiChildren.Select(f => f.Text));
+            Assert.Equal(Cursors.Default, Cursor.Current);
+            Assert.Contains("Error:", Host.Output);
         }
 
         private static void WorkflowPlugin_Open(string name)

@@ -29,7 +29,7 @@ namespace WorkflowPlugin.Tests
         }
 
         [Fact]
-        public void PluginLifeCycle_AttachesHandlersOnUILoadedAndExitInstanceDetachesDoubleClickAndToolbox()
+        public void PluginLifeCycle_AttachesHandlersOnUILoadedAndExitInstanceDetachesThemAll()
         {
             DesktopWorkspace workspace = Host.Reset();
             workspace.Workflows.Add("A", Model("A"));
@@ -39,14 +39,15 @@ namespace WorkflowPlugin.Tests
             {
                 Host.Raise(Host.Main.WorkspaceControl.WorkspaceTree, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 5, 5, 0));
                 Host.Main.DropOnMainWindow(XMLProcess.All[1]);
-                Host.Pump(() => false, 300);
-                Assert.Empty(Host.Main.MdiChildren);
-                Assert.IsType<FormWorkflow>(FormWrap.RaiseNewWindow(WindowType.Workflow));
                 Host.Main.DropOnMainWindow(new WorkspaceManagerWrap.WorkspaceTreeDragData(WorkspaceTreeNodeDataTypeEx.Workflow, new List<string> { "A" }));
-                Assert.Contains(Host.Main.MdiChildren, form => form.Text == "A");
+                Host.Pump(() => false, 300);
+                Assert.Null(FormWrap.RaiseNewWindow(WindowType.Workflow));
+                Assert.Empty(Host.Main.MdiChildren);
             }
             finally
             {
+                WorkspaceManagerWrap.WorkspaceTreeDragDataEvent += (WorkspaceManagerWrap.WorkspaceTreeDragDataEventHandler)Delegate.CreateDelegate(typeof(WorkspaceManagerWrap.WorkspaceTreeDragDataEventHandler), Host.Plugin, "_Toolkit_WorkspaceTreeDragDataEvent");
+                FormWrap.NewWindowEvent += (FormWrap.NewWindowEventHandler)Delegate.CreateDelegate(typeof(FormWrap.NewWindowEventHandler), Host.Plugin, "FormWrap_NewWindowEvent");
                 Host.Main.WorkspaceControl.WorkspaceTree.MouseDoubleClick += (MouseEventHandler)Delegate.CreateDelegate(typeof(MouseEventHandler), Host.Plugin, "WorkspaceTree_MouseDoubleClick");
                 WorkflowWrap.ToolBoxDragDataEvent += (EventHandler<WorkflowWrap.ToolBoxDragDataEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<WorkflowWrap.ToolBoxDragDataEventArgs>), Host.Plugin, "WorkflowWrap_ToolBoxDragDataEvent");
             }

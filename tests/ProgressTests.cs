@@ -43,13 +43,15 @@ namespace WorkflowPlugin.Tests
             Host.Control(form).AddProcess(slow, new System.Drawing.Point(10, 200));
             Host.Click("Run");
             Assert.Same(window, System.Windows.Forms.Application.OpenForms.OfType<FormTaskManager>().Single());
-            Assert.True(Host.Pump(() => slow.State == TaskManager.RUNNING));
+            Assert.True(Host.Pump(() => slow.State == TaskManager.RUNNING && windowGrid.Rows.Count == 3));
             window.Close();
             Host.Pump(() => false, 400);
             Assert.False(Host.Main.IsDisposed);
             Host.Click("Stop");
             Assert.True(Host.Pump(() => slow.State == TaskManager.CANCELLED));
             Assert.True(Host.Pump(() => Enumerable.Range(0, 3).Any(row => Equals(Cell(panel, row, "Status"), form.TasksManager.Tasks[slow].StatusImage))));
+            ((TaskManagerControl)Host.Main.DockBarManager[typeof(TaskManagerControl)].Control).TaskManager = null;
+            Assert.Equal(0, panel.Rows.Count);
         }
 
         [Fact]
@@ -87,9 +89,10 @@ namespace WorkflowPlugin.Tests
         {
             Host.Reset();
             WorkflowProcess wait = Host.Process("Wait", "1500");
-            Host.NewWindow(wait);
+            FormWorkflow form = Host.NewWindow(wait);
             Host.Click("Task States", "View");
             WorkerProgressContainer container = (WorkerProgressContainer)((DockBar)Host.Main.DockBarManager[typeof(WorkerProgressContainer)]).Control;
+            WorkerProgressContainer built = new WorkerProgressContainer(form.TasksManager);
             Assert.True(Host.Pump(() => container.GroupWaiting.Items.Count == 1));
             Assert.Equal(new[] { true, false, false }, new[] { container.GroupWaiting, container.GroupRunning, container.GroupCompleted }.Select(g => g.Visibility == DevExpress.XtraLayout.Utils.LayoutVisibility.Always));
             Host.Click("Run");
@@ -98,6 +101,8 @@ namespace WorkflowPlugin.Tests
             Assert.True(Host.Pump(() => container.GroupCompleted.Items.Count == 1 && container.GroupRunning.Items.Count == 0));
             Assert.Equal(new[] { false, false, true }, new[] { container.GroupWaiting, container.GroupRunning, container.GroupCompleted }.Select(g => g.Visibility == DevExpress.XtraLayout.Utils.LayoutVisibility.Always));
             Assert.Equal(100, Bar(container.GroupCompleted).Value);
+            Assert.True(Host.Pump(() => built.GroupCompleted.Items.Count == 1 && built.GroupWaiting.Items.Count == 0));
+            built.Dispose();
         }
 
         private static ProgressBar Bar(DevExpress.XtraLayout.LayoutControlGroup group)
@@ -115,9 +120,11 @@ namespace WorkflowPlugin.Tests
             first.BringToFront();
             WorkerProgressContainer container = (WorkerProgressContainer)Host.Main.DockBarManager[typeof(WorkerProgressContainer)].Control;
             Assert.True(Host.Pump(() => container.TaskManager == first.TasksManager));
+            Control shown = ((DevExpress.XtraLayout.LayoutControlItem)container.GroupWaiting.Items[0]).Control;
             FormWorkflow empty = Host.NewWindow();
             Assert.True(Host.Pump(() => container.TaskManager == empty.TasksManager));
             Assert.Equal(DevExpress.XtraLayout.Utils.LayoutVisibility.Never, container.GroupWaiting.Visibility);
+            Assert.True(shown.IsDisposed);
         }
 
         [Fact]

@@ -299,5 +299,10 @@ namespace SuperMap.Desktop
                 catch (Exception) { m_timer.Dispose(); }
             }, m_state, 0, 200);
         }
+
+        public void Stop()
+        {
+            if (m_timer != null) m_timer.Dispose();
+        }
     }
 }
