@@ -49,7 +49,7 @@ namespace SuperMap.Desktop
                     if (m_workflow != null)
                     {
                         // 先取消注册再添加注册
-                        UIRegistWorkflow();
+                        UnregistWorkflow();
                     }
                     m_workflow = value;
                     this.m_tasksManager.Workflow = m_workflow as Workflow;
@@ -143,7 +143,7 @@ namespace SuperMap.Desktop
         /// Removes exactly the three handlers that RegistWorkflow adds. Keep the two lists
         /// identical.
         /// </summary>
-        private void UIRegistWorkflow()
+        private void UnregistWorkflow()
         {
             (m_workflow as Workflow).WorkflowModify -= new Action<WorkflowModifyEventArgs>(this.FormWorkflow_WorkflowModify);
             (m_workflow as Workflow).MatrixRelationAdded -= new Action<RelationAddedEventArgs<IProcessItem>>(this.FormWorkflow_MatrixRelationAdded);

@@ -227,7 +227,7 @@ namespace SuperMap.Desktop
         {
             // Only nodes that are IWorkFlowProcess have tasks; other matrix nodes get no control.
             List<IProcessItem> items = m_taskManager.Workflow.ProcessMatrix.Nodes;
-            items = items.FindAll(m_item => m_item is IWorkFlowProcess);
+            items = items.FindAll(item => item is IWorkFlowProcess);
             for (int i = 0; i < items.Count; i++)
             {
                 AddProcess(m_taskManager.Tasks[items[i] as IWorkFlowProcess]);
@@ -395,7 +395,7 @@ namespace SuperMap.Desktop
                     m_layoutControl.Controls.Remove(item.Control);
                     item.Parent.Remove(item);
                     item.Control.Dispose();
-                    AddProgressControl(progressNew, @group);
+                    AddProgressControl(progressNew, group);
                     UpdateGroups();
                     group.BestFit();
                     m_layoutControl.BestFit();

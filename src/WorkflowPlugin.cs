@@ -22,7 +22,7 @@ namespace SuperMap.Desktop
         // 因为注册工具箱上会延迟一段时间后才会 new 返回对象，因此设置一个缓存
         private object m_dragData;
 
-        private int index = 1;
+        private int m_tickIndex = 1;
 
         public WorkflowPlugin(PluginInfo pluginInfo)
             : base(pluginInfo)
@@ -96,14 +96,14 @@ namespace SuperMap.Desktop
                 tempDesktopWorkspace.WorkspaceTree.MouseDoubleClick -= WorkspaceTree_MouseDoubleClick; 
             }
             WorkflowWrap.ToolBoxDragDataEvent -= WorkflowWrap_ToolBoxDragDataEvent;
-            UI.CommonToolkit.WorkspaceManagerWrap.WorkspaceTreeDragDataEvent -= new UI.CommonToolkit.WorkspaceManagerWrap.WorkspaceTreeDragDataEventHandler(_Toolkit_WorkspaceTreeDragDataEvent);
+            UI.CommonToolkit.WorkspaceManagerWrap.WorkspaceTreeDragDataEvent -= new UI.CommonToolkit.WorkspaceManagerWrap.WorkspaceTreeDragDataEventHandler(WorkspaceManagerWrap_WorkspaceTreeDragDataEvent);
             FormWrap.NewWindowEvent -= new FormWrap.NewWindowEventHandler(FormWrap_NewWindowEvent);
             return true;
         }
 
         private void RegisterEvent()
         {
-            UI.CommonToolkit.WorkspaceManagerWrap.WorkspaceTreeDragDataEvent += new UI.CommonToolkit.WorkspaceManagerWrap.WorkspaceTreeDragDataEventHandler(_Toolkit_WorkspaceTreeDragDataEvent);
+            UI.CommonToolkit.WorkspaceManagerWrap.WorkspaceTreeDragDataEvent += new UI.CommonToolkit.WorkspaceManagerWrap.WorkspaceTreeDragDataEventHandler(WorkspaceManagerWrap_WorkspaceTreeDragDataEvent);
             DesktopWorkspaceControl tempDesktopWorkspace = UI.CommonToolkit.WorkspaceManagerWrap.GetWorkspaceManager();
             if (tempDesktopWorkspace != null && tempDesktopWorkspace.WorkspaceTree != null)
             { tempDesktopWorkspace.WorkspaceTree.MouseDoubleClick += WorkspaceTree_MouseDoubleClick; }
@@ -156,12 +156,12 @@ namespace SuperMap.Desktop
         {
             try
             {
-                // The first tick only advances index and returns, so the drop is handled on the
-                // second tick (about 40 ms after the drag event), giving the new FormWorkflow time
-                // to become Application.ActiveForm.
-                if (index == 1)
+                // The first tick only advances m_tickIndex and returns, so the drop is handled on
+                // the second tick (about 40 ms after the drag event), giving the new FormWorkflow
+                // time to become Application.ActiveForm.
+                if (m_tickIndex == 1)
                 {
-                    index++;
+                    m_tickIndex++;
                     return;
                 }
 
@@ -172,7 +172,7 @@ namespace SuperMap.Desktop
 
                 // Reset so the next drag again skips one tick. The timer is torn down before the
                 // drop is handled, so a drop that throws ends here too.
-                index = 1;
+                m_tickIndex = 1;
 
                 WaitingManager.ShowWaitForm();
 
@@ -295,7 +295,7 @@ namespace SuperMap.Desktop
                 Application.ActiveApplication.Output.Output(ex);
             }
         }
-        void _Toolkit_WorkspaceTreeDragDataEvent(object sender, UI.CommonToolkit.WorkspaceManagerWrap.WorkspaceTreeDragDataEventArgs e)
+        void WorkspaceManagerWrap_WorkspaceTreeDragDataEvent(object sender, UI.CommonToolkit.WorkspaceManagerWrap.WorkspaceTreeDragDataEventArgs e)
         {
             try
             {

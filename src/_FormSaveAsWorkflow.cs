@@ -147,10 +147,10 @@ namespace SuperMap.Desktop
                     m_isNewWindow = false;
                 }
                 //获取一个不重复的模型名称
-                string availiableWorkflowName = WorkflowWrap.GetAvaliableWorkflowName(this.m_textBoxName.Text,this.m_formTitle,m_isNewWindow,true);
+                string availableWorkflowName = WorkflowWrap.GetAvaliableWorkflowName(this.m_textBoxName.Text,this.m_formTitle,m_isNewWindow,true);
                 // Any different name from the helper means the typed name is taken. The message is
                 // shown and the dialog stays open.
-                if (availiableWorkflowName.Equals(this.m_textBoxName.Text))
+                if (availableWorkflowName.Equals(this.m_textBoxName.Text))
                 {
                     this.m_workflowName = this.m_textBoxName.Text;
                     //关闭当前窗体

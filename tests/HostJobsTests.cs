@@ -46,7 +46,7 @@ namespace WorkflowPlugin.Tests
             }
             finally
             {
-                WorkspaceManagerWrap.WorkspaceTreeDragDataEvent += (WorkspaceManagerWrap.WorkspaceTreeDragDataEventHandler)Delegate.CreateDelegate(typeof(WorkspaceManagerWrap.WorkspaceTreeDragDataEventHandler), Host.Plugin, "_Toolkit_WorkspaceTreeDragDataEvent");
+                WorkspaceManagerWrap.WorkspaceTreeDragDataEvent += (WorkspaceManagerWrap.WorkspaceTreeDragDataEventHandler)Delegate.CreateDelegate(typeof(WorkspaceManagerWrap.WorkspaceTreeDragDataEventHandler), Host.Plugin, "WorkspaceManagerWrap_WorkspaceTreeDragDataEvent");
                 FormWrap.NewWindowEvent += (FormWrap.NewWindowEventHandler)Delegate.CreateDelegate(typeof(FormWrap.NewWindowEventHandler), Host.Plugin, "FormWrap_NewWindowEvent");
                 Host.Main.WorkspaceControl.WorkspaceTree.MouseDoubleClick += (MouseEventHandler)Delegate.CreateDelegate(typeof(MouseEventHandler), Host.Plugin, "WorkspaceTree_MouseDoubleClick");
                 WorkflowWrap.ToolBoxDragDataEvent += (EventHandler<WorkflowWrap.ToolBoxDragDataEventArgs>)Delegate.CreateDelegate(typeof(EventHandler<WorkflowWrap.ToolBoxDragDataEventArgs>), Host.Plugin, "WorkflowWrap_ToolBoxDragDataEvent");
