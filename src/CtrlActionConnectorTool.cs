@@ -24,7 +24,7 @@ namespace SuperMap.Desktop
         /// </summary>
         public override void Run()
         {
-            IFormWorkflow formWorkflow = Application.ActiveForm == null ? null : Application.ActiveForm as IFormWorkflow;
+            IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
             if (formWorkflow != null)
             {
                 if ((formWorkflow.WorkflowControl as WorkflowControl).Action == WorkflowControlAction.Connector)
@@ -43,7 +43,7 @@ namespace SuperMap.Desktop
         /// </summary>
         public override CheckState Check()
         {
-            IFormWorkflow formWorkflow = Application.ActiveForm == null ? null : Application.ActiveForm as IFormWorkflow;
+            IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
             if (formWorkflow != null)
             {
                 if ((formWorkflow.WorkflowControl as WorkflowControl).Action == WorkflowControlAction.Connector)
@@ -60,7 +60,7 @@ namespace SuperMap.Desktop
         /// </summary>
         public override bool Enable()
         {
-            IFormWorkflow formWorkflow = Application.ActiveForm == null ? null : Application.ActiveForm as IFormWorkflow;
+            IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
             return formWorkflow != null;
         }
 

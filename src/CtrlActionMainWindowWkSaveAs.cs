@@ -25,7 +25,7 @@ namespace SuperMap.Desktop
         {
             try
             {
-                IFormWorkflow formWorkflow = Application.ActiveForm == null ? null : Application.ActiveForm as IFormWorkflow;
+                IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
                 Workflows workflows = (Application.ActiveApplication.Workspace as DesktopWorkspace).Workflows;
                 if (formWorkflow!=null)
                 {
@@ -75,7 +75,7 @@ namespace SuperMap.Desktop
        {
            try
            {
-               IFormWorkflow formWorkflow = Application.ActiveForm == null ? null : Application.ActiveForm as IFormWorkflow;
+               IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
                if (formWorkflow !=null)
                {
                    formWorkflow.Save();

@@ -24,7 +24,7 @@ namespace SuperMap.Desktop
         /// </summary>
         public override void Run()
         {
-            IFormWorkflow formWorkflow = Application.ActiveForm != null ? Application.ActiveForm as IFormWorkflow : null;
+            IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
             if (formWorkflow != null)
             {
                 if ((formWorkflow.WorkflowControl as WorkflowControl).Action == WorkflowControlAction.Pan)
@@ -43,7 +43,7 @@ namespace SuperMap.Desktop
         /// </summary>
         public override CheckState Check()
         {
-            IFormWorkflow formWorkflow = Application.ActiveForm != null ? Application.ActiveForm as IFormWorkflow : null;
+            IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
 
             if (formWorkflow == null || (formWorkflow.WorkflowControl as WorkflowControl).Action != WorkflowControlAction.Pan)
             {
@@ -57,9 +57,9 @@ namespace SuperMap.Desktop
         /// </summary>
         public override bool Enable()
         {
-            IFormWorkflow formWorkflow = Application.ActiveForm != null ? Application.ActiveForm as IFormWorkflow : null;
+            IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
 
-            return !(formWorkflow == null);
+            return formWorkflow != null;
         }
     }
 }

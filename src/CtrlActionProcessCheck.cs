@@ -24,7 +24,7 @@ namespace SuperMap.Desktop
         public override void Run()
         {
             IForm activeForm = Application.ActiveForm;
-            if (activeForm != null && activeForm is IFormWorkflow)
+            if (activeForm is IFormWorkflow)
             {
                 Workflow workflow = ((IFormWorkflow)activeForm).Workflow as Workflow;
                 workflow.Reset();
@@ -42,7 +42,7 @@ namespace SuperMap.Desktop
         public override bool Enable()
         {
             bool enabled = false;
-            IFormWorkflow activeForm = Application.ActiveForm == null ? null : Application.ActiveForm as IFormWorkflow;
+            IFormWorkflow activeForm = Application.ActiveForm as IFormWorkflow;
             if (activeForm != null)
             {
                 List<IProcessItem> items = ((Workflow)activeForm.Workflow).ProcessMatrix.Nodes;

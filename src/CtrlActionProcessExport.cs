@@ -25,7 +25,7 @@ namespace SuperMap.Desktop
             {
                 SaveFileDialog saveFileDialog = new SaveFileDialog();
                 saveFileDialog.Filter = SuperMap.Desktop.UI.Properties.ControlsResources.String_SaveModelFileFilter;
-                IFormWorkflow activeForm = Application.ActiveForm == null ? null : Application.ActiveForm as IFormWorkflow;
+                IFormWorkflow activeForm = Application.ActiveForm as IFormWorkflow;
                 // The workflow name both prefills the dialog and marks that a workflow window is
                 // active. It stays empty when none is.
                 string defaultWorkflowFileName = string.Empty;
@@ -56,7 +56,7 @@ namespace SuperMap.Desktop
         /// </summary>
         public override bool Enable()
         {
-            IFormWorkflow activeForm = Application.ActiveForm == null ? null : Application.ActiveForm as IFormWorkflow;
+            IFormWorkflow activeForm = Application.ActiveForm as IFormWorkflow;
             return activeForm != null;
         }
     }//End Of CtrlActionProcessExport

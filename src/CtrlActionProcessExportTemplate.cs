@@ -43,7 +43,7 @@ namespace SuperMap.Desktop
 
                     // Checked only after the dialog closes. With no workflow form active, nothing
                     // is written.
-                    IFormWorkflow formWorkflow = Application.ActiveForm != null ? Application.ActiveForm as IFormWorkflow : null;
+                    IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
 
                     if (formWorkflow != null)
                     {
@@ -76,15 +76,13 @@ namespace SuperMap.Desktop
                 // output window.
                 Application.ActiveApplication.Output.Output(ex.Message, InfoType.Exception, false);
             }
-
-            return;
         }
 
         public override bool Enable()
         {
-            IFormWorkflow formWorkflow = Application.ActiveForm != null ? Application.ActiveForm as IFormWorkflow : null;
+            IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
 
-            return !(formWorkflow == null);
+            return formWorkflow != null;
         }
     }
 }

@@ -26,7 +26,7 @@ namespace SuperMap.Desktop
             {
                 // The as-cast yields null for a non-workflow form, and the action then does
                 // nothing.
-                IFormWorkflow formWorkflow = Application.ActiveForm != null ? Application.ActiveForm as IFormWorkflow : null;
+                IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
 
                 if (formWorkflow != null)
                 {
@@ -57,16 +57,13 @@ namespace SuperMap.Desktop
                 // left open.
                 WaitingManager.CloseWaitForm();
             }
-
-
-            return;
         }
 
         public override bool Enable()
         {
-            IFormWorkflow formWorkflow = Application.ActiveForm != null ? Application.ActiveForm as IFormWorkflow : null;
+            IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
 
-            return !(formWorkflow == null);
+            return formWorkflow != null;
         }
     }
 }

@@ -99,14 +99,12 @@ namespace SuperMap.Desktop
         /// </summary>
         public override bool Enable()
         {
-            bool result = true;
-            return result;
+            return true;
         }
 
         public override CheckState Check()
         {
-            CheckState checkState = CheckState.Unchecked;
-            return checkState;
+            return CheckState.Unchecked;
         }
 
     }//End Of CtrlActionProcessRun.cs

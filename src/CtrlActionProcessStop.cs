@@ -21,7 +21,7 @@ namespace SuperMap.Desktop
         /// </summary>
         public override void Run()
         {
-            FormWorkflow activeForm = Application.ActiveForm == null ? null : Application.ActiveForm as FormWorkflow;
+            FormWorkflow activeForm = Application.ActiveForm as FormWorkflow;
             if (activeForm != null)
             {
                 activeForm.Stop();
@@ -33,14 +33,12 @@ namespace SuperMap.Desktop
         /// </summary>
         public override bool Enable()
         {
-            bool enabled = true;
-            return enabled;
+            return true;
         }
 
         public override CheckState Check()
         {
-            CheckState checkState = CheckState.Unchecked;
-            return checkState;
+            return CheckState.Unchecked;
         }
 
     }//End Of CtrlActionProcessStop

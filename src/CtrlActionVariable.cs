@@ -23,7 +23,7 @@ namespace SuperMap.Desktop
         /// </summary>
         public override void Run()
         {
-             IFormWorkflow formWorkflow = Application.ActiveForm==null ? null : Application.ActiveForm as IFormWorkflow;
+             IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
              if (formWorkflow!=null)
              {
                     if ((formWorkflow.WorkflowControl as WorkflowControl).Action == WorkflowControlAction.Variable)
@@ -42,7 +42,7 @@ namespace SuperMap.Desktop
         /// </summary>
         public override CheckState Check()
         {
-            IFormWorkflow formWorkflow = Application.ActiveForm == null ? null : Application.ActiveForm as IFormWorkflow;
+            IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
             if (formWorkflow!=null)
             {
                 if ((formWorkflow.WorkflowControl as WorkflowControl).Action == WorkflowControlAction.Variable)
@@ -59,7 +59,7 @@ namespace SuperMap.Desktop
         /// </summary>
         public override bool Enable()
         {
-            IFormWorkflow formWorkflow = Application.ActiveForm == null ? null : Application.ActiveForm as IFormWorkflow;
+            IFormWorkflow formWorkflow = Application.ActiveForm as IFormWorkflow;
             return formWorkflow != null;
         }
 

@@ -28,7 +28,7 @@ namespace SuperMap.Desktop
                 WorkspaceControl workspaceControl = SuperMap.Desktop.UI.CommonToolkit.WorkspaceManagerWrap.GetWorkspaceManager();
                 // The first selected node's text serves both as the default file name and as the
                 // workflow name looked up below.
-                string selectedNode = string.Empty; ;
+                string selectedNode = string.Empty;
                 if (workspaceControl.WorkspaceTree.SelectedNodes.Length > 0)
                 {
                     WorkspaceTreeNodeBase node = workspaceControl.WorkspaceTree.SelectedNodes[0] as WorkspaceTreeNodeBase;

@@ -55,7 +55,7 @@ namespace SuperMap.Desktop
                     this.m_tasksManager.Workflow = m_workflow as Workflow;
                     // The title tracks the workflow name because Save(bool, bool) uses this.Text
                     // as the default model name.
-                    this.Text = m_workflow != null ? (m_workflow as Workflow).Name : WorkflowResources.String_Workflows;
+                    this.Text = m_workflow != null ? m_workflow.Name : WorkflowResources.String_Workflows;
                     if (m_workflowControl != null)
                     {
                         m_workflowControl.Workflow = value as Workflow;
@@ -408,7 +408,7 @@ namespace SuperMap.Desktop
             {
                 Application.ActiveApplication.Output.Output(ex.Message, InfoType.Error, false);
             }
-            return xmlDoc.InnerXml.ToString();
+            return xmlDoc.InnerXml;
         }
         private void FormWorkflow_FormClosing(object sender, FormClosingEventArgs e)
         {

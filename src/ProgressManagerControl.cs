@@ -53,7 +53,7 @@ namespace SuperMap.Desktop
                 }
                 // A null manager leaves an empty grid. The grid is bound to a copy of the task
                 // values, so changes to the manager appear only after a rebind.
-                m_tasks = m_taskManager != null ? new System.Collections.Generic.List<ProcessTask>(m_taskManager.Tasks.Values) : new System.Collections.Generic.List<ProcessTask>();
+                m_tasks = m_taskManager != null ? new List<ProcessTask>(m_taskManager.Tasks.Values) : new List<ProcessTask>();
                 this.m_gridControl.DataSource = m_tasks;
 
             }
@@ -99,7 +99,7 @@ namespace SuperMap.Desktop
             // progress show without an explicit RefreshUI.
             m_taskManager = taskManager;            
             RegisterTaskManagerEvent();
-            m_tasks = new System.Collections.Generic.List<ProcessTask>(m_taskManager.Tasks.Values);
+            m_tasks = new List<ProcessTask>(m_taskManager.Tasks.Values);
             this.m_gridControl.DataSource = m_tasks;
             RegisterEvent();
         }
@@ -280,7 +280,7 @@ namespace SuperMap.Desktop
 
         private void UpdateDataSource()
         {
-            m_tasks = new System.Collections.Generic.List<ProcessTask>(m_taskManager.Tasks.Values);
+            m_tasks = new List<ProcessTask>(m_taskManager.Tasks.Values);
             this.m_gridControl.DataSource = m_tasks;
         }
 

@@ -112,7 +112,7 @@ namespace SuperMap.Desktop
 
         private void MainForm_ActiveFormChanged(object sender, System.EventArgs e)
         {
-            if (Application.ActiveForm != null && Application.ActiveForm is IFormWorkflow)
+            if (Application.ActiveForm is IFormWorkflow)
             {
                 this.TaskManager = (Application.ActiveForm as FormWorkflow).TasksManager;
             }
@@ -146,10 +146,7 @@ namespace SuperMap.Desktop
             {
                 if (base.InvokeRequired)
                 {
-                    Action<ProcessTask, int, int> action = (task, state, newState) =>
-                        {
-                            MoveProgressControlTo(task, state, newState);
-                        };
+                    Action<ProcessTask, int, int> action = MoveProgressControlTo;
                     this.m_layoutControl.BeginInvoke(action, e.Task, e.OldState, e.NewState);
                 }
                 else

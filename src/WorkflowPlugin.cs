@@ -119,7 +119,7 @@ namespace SuperMap.Desktop
                 
                 // Only XMLProcess and UserModelTemplate payloads open a new editor; any other
                 // payload, or null, is ignored.
-                if (e.ToolBoxDragData != null && (e.ToolBoxDragData is XMLProcess || e.ToolBoxDragData is UserModelTemplate))
+                if (e.ToolBoxDragData is XMLProcess || e.ToolBoxDragData is UserModelTemplate)
                 {
                     XMLProcess xmlProcess = e.ToolBoxDragData as XMLProcess;
                     UserModelTemplate userModelTemplate = e.ToolBoxDragData as UserModelTemplate;
@@ -178,7 +178,7 @@ namespace SuperMap.Desktop
 
                 // If the active form is not a FormWorkflow, the cached drag data is not added; the
                 // timer is already torn down, so the drop is dropped rather than retried.
-                FormWorkflow workflow = Application.ActiveForm != null ? Application.ActiveForm as FormWorkflow : null;
+                FormWorkflow workflow = Application.ActiveForm as FormWorkflow;
 
                 // 获取窗口之后进行判断
                 if (m_dragData != null && workflow != null)
@@ -192,7 +192,7 @@ namespace SuperMap.Desktop
                         IWorkFlowProcess item = process.LoadProcess();
                         item.FunctionalEntryType = FunctionalEntryType.Toolbox;
                         // 控制袋添加流程
-                        ((workflow.WorkflowControl as WorkflowControl)).AddProcess(item, p);
+                        (workflow.WorkflowControl as WorkflowControl).AddProcess(item, p);
                     }
                     else if (userModel != null)
                     {
@@ -202,12 +202,12 @@ namespace SuperMap.Desktop
 
                         Workflow model = new Workflow();
                         model.SeriablizeFrom(document.OuterXml);
-                        ((workflow.WorkflowControl as WorkflowControl)).MergeWokflow(model);
+                        (workflow.WorkflowControl as WorkflowControl).MergeWokflow(model);
                         // The mouse position is read again after merging, since loading the
                         // template file can take time while the cursor moves.
                         Point point = workflow.PointToClient(Control.MousePosition);
                         // 渲染模型
-                        ((workflow.WorkflowControl as WorkflowControl)).LoadUI(document.OuterXml, point);
+                        (workflow.WorkflowControl as WorkflowControl).LoadUI(document.OuterXml, point);
                     }
                 }
             }
@@ -241,7 +241,7 @@ namespace SuperMap.Desktop
                     Workflow wf = new Workflow(workflowName);
                     wf.SeriablizeFrom(workflowXML);
                     formWorkflow.Workflow = wf;
-                    ((formWorkflow.WorkflowControl as WorkflowControl)).LoadUI(workflowXML);
+                    (formWorkflow.WorkflowControl as WorkflowControl).LoadUI(workflowXML);
                     WaitingManager.CloseWaitForm();
                 }
                 else
