@@ -10,11 +10,11 @@ using Xunit;
 
 namespace WorkflowPlugin.Tests
 {
-    public class EngineJobsTests
+    public class EditorTests
     {
         private static string ModelFile(string name)
         {
-            string xml = HostJobsTests.Model(name);
+            string xml = WorkspaceTests.Model(name);
             string file = Host.TempFile(name + ".xml");
             File.WriteAllText(file, xml);
             return file;
@@ -29,7 +29,7 @@ namespace WorkflowPlugin.Tests
         public void DropFromToolbox_ProcessAtTheDropPoint_TemplateWithItsLayout()
         {
             string template = Path.Combine(ToolboxControl.TEMPLATEPATH, "DropTest.xml");
-            File.WriteAllText(template, HostJobsTests.Model("DropTest"));
+            File.WriteAllText(template, WorkspaceTests.Model("DropTest"));
             Host.Reset();
             Host.Main.DropOnMainWindow(XMLProcess.All.First(p => p.Kind == "Wait"));
             Assert.True(Host.Pump(() => Host.Active != null && Host.Processes(Host.Active).Count == 1));
@@ -62,8 +62,8 @@ namespace WorkflowPlugin.Tests
         public void OpenStoredWorkflow_HoldsItsProcessesRelationsAndLayout_AMalformedOneLeavesNoWindow()
         {
             DesktopWorkspace workspace = Host.Reset();
-            workspace.Workflows.Add("A", HostJobsTests.Model("A"));
-            workspace.Workflows.Add("Broken", HostJobsTests.Model("Broken").Replace("<relations>", "<relations><relation from=\"x\" to=\"y\" />"));
+            workspace.Workflows.Add("A", WorkspaceTests.Model("A"));
+            workspace.Workflows.Add("Broken", WorkspaceTests.Model("Broken").Replace("<relations>", "<relations><relation from=\"x\" to=\"y\" />"));
             WorkflowPlugin_Open("A");
             Assert.Equal(new[] { "10", "20" }, Host.Processes(Host.Active).Select(p => p["Milliseconds"]));
             Assert.Single(((Workflow)Host.Active.Workflow).ProcessMatrix.Relations);

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace WorkflowPlugin.Tests
 {
-    public class HostJobsTests
+    public class WorkspaceTests
     {
         internal static string Model(string title)
         {
