@@ -38,10 +38,17 @@ namespace SuperMap.Desktop
         private void Process_Running(object sender, RunningEventArgs e)
         {
             // Running may be raised on a worker thread, so the refresh is passed on to the UI
-            // thread.
+            // thread. A control that loses its window on the way, being moved to another group or
+            // closed, just misses this refresh.
             if (InvokeRequired)
             {
-                BeginInvoke(new Action(RefreshUI));
+                try
+                {
+                    BeginInvoke(new Action(RefreshUI));
+                }
+                catch (InvalidOperationException)
+                {
+                }
             }
             else
             {

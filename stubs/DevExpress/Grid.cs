@@ -65,6 +65,7 @@ namespace DevExpress.XtraGrid
     public class GridControl : DataGridView
     {
         private object m_dataSource;
+        private readonly System.Threading.Thread m_thread = System.Threading.Thread.CurrentThread;
 
         public GridControl()
         {
@@ -98,6 +99,9 @@ namespace DevExpress.XtraGrid
                 BeginInvoke(new Action(RefreshDataSource));
                 return;
             }
+            // A grid with no window yet can't be reached from another thread; it is filled when
+            // its window is made.
+            if (System.Threading.Thread.CurrentThread != m_thread) return;
             List<BandedGridColumn> columns = view.Bands.Where(band => band.Visible).OrderBy(band => band.VisibleIndex)
                 .SelectMany(band => band.Columns.Where(column => column.Visible)).ToList();
             if (!Columns.Cast<DataGridViewColumn>().Select(column => column.Tag).SequenceEqual(columns))
@@ -131,6 +135,12 @@ namespace DevExpress.XtraGrid
                     Rows[row].Cells[column].Value = columns[column].ValueOf(items[view.RowOrder[row]]);
                 }
             }
+        }
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            RefreshDataSource();
         }
 
         protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
