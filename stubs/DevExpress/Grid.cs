@@ -94,14 +94,13 @@ namespace DevExpress.XtraGrid
         {
             AdvBandedGridView view = MainView as AdvBandedGridView;
             if (view == null || IsDisposed) return;
-            if (InvokeRequired)
+            // From another thread the grid is filled on its own thread; one with no window yet is
+            // filled when its window is made.
+            if (System.Threading.Thread.CurrentThread != m_thread)
             {
-                BeginInvoke(new Action(RefreshDataSource));
+                if (InvokeRequired) BeginInvoke(new Action(RefreshDataSource));
                 return;
             }
-            // A grid with no window yet can't be reached from another thread; it is filled when
-            // its window is made.
-            if (System.Threading.Thread.CurrentThread != m_thread) return;
             List<BandedGridColumn> columns = view.Bands.Where(band => band.Visible).OrderBy(band => band.VisibleIndex)
                 .SelectMany(band => band.Columns.Where(column => column.Visible)).ToList();
             if (!Columns.Cast<DataGridViewColumn>().Select(column => column.Tag).SequenceEqual(columns))
